@@ -1,6 +1,5 @@
 // Plays the Unity editor's part: builds the scene that a scene file would hold, then runs one frame of 1/60 s
-// for each line of standard input. A line may hold A or D (that key goes down this frame) and a number (the
-// mouse button is held at that screen x); an empty line is a frame without input.
+// for each line of standard input (its format is in README.md).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -47,7 +46,9 @@ public static class Program
         head.thismesh = Add<MeshRenderer>("HeadMesh", head.transform);
         head.thismesh.bounds.size = new Vector3(1, 1, 3);
         head.snakeHeadObj = head.thismesh.gameObject;
-        new GameObject("Shield").transform.parent = head.transform;
+        head.shield = new GameObject("Shield");
+        head.shield.transform.parent = head.transform;
+        head.shield.SetActive(false);
         new GameObject("NameLabel").transform.parent = head.transform;
         snake.SnakeHead = head;
         return head;

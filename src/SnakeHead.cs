@@ -19,6 +19,7 @@ public class SnakeHead : MonoBehaviour {
 	public static SnakeHead instance;
 	private Vector3 dir;
 	public bool isStartMovement;
+	public GameObject shield;
 
     void Awake() {
 		instance = this;
@@ -41,9 +42,14 @@ public class SnakeHead : MonoBehaviour {
     public void resetSnake()
     {
         transform.position = SnakeLastSavedPos;
+        shield.SetActive(true);
         // Invoke finds these methods by name on this component.
-        Invoke("ResumeMovement", 1f);
+        Invoke("startMovement", 1f);
         Invoke("DisableShield", 3f);
+    }
+    void DisableShield()
+    {
+        shield.SetActive(false);
     }
     void OnTriggerEnter(Collider obj)
     {
