@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: only the members that this game's scripts, its example and its tests call,
-// in plain code with no rendering. Engine.Frame plays the engine's frame loop; the host sets Input before each frame.
+// Stand-in for the Unity engine: the members that the game calls, in plain code, and Engine, the host's frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,7 +93,6 @@ public class Object
     public virtual string name { get; set; }
     public static implicit operator bool(Object o) => o != null && !o.destroyed;
 
-    /// <summary>A deep copy of original with its children and components, at position.</summary>
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         GameObject copy = Engine.Copy(original, null);
@@ -187,14 +185,8 @@ public class Transform : Component
         }
     }
 
-    public Vector3 forward
-    {
-        get
-        {
-            Vector3 e = rotation.eulerAngles * (float)(Math.PI / 180);
-            return new Vector3((float)(Math.Sin(e.y) * Math.Cos(e.x)), (float)-Math.Sin(e.x), (float)(Math.Cos(e.y) * Math.Cos(e.x)));
-        }
-    }
+    /// <summary>The heading on the ground from the rotation's y angle.</summary>
+    public Vector3 forward => new Vector3((float)Math.Sin(rotation.eulerAngles.y * Math.PI / 180), 0, (float)Math.Cos(rotation.eulerAngles.y * Math.PI / 180));
 
     public Transform GetChild(int index) => children[index];
 }
@@ -325,7 +317,7 @@ public static class Engine
 
     internal static List<T> Active<T>() => objects.Where(o => o.active).SelectMany(o => o.components).OfType<T>().ToList();
 
-    /// <summary>Calls a method by name, private too, as Unity does, while its object is active.</summary>
+    /// <summary>Calls a method by name, private too, while its object is active in the scene.</summary>
     static void Send(MonoBehaviour b, string method, params object[] args)
     {
         if (b.gameObject.active && objects.Contains(b.gameObject))
