@@ -172,6 +172,7 @@ public class GameTests
         Run(0.6f);
         Drag(100, 20);
         RunUntil(() => GameManagerSlither.instance.Levelnotext.text != "1");
+        Assert.InRange(Z, 38.5f, 40);
         Assert.Equal(3, PlayerPrefs.GetInt("currentlevel"));
         Assert.Equal("4", GameManagerSlither.instance.Levelnotext.text);
         Assert.Equal(new[] { "Level2(Clone)" }, Engine.objects.Select(o => o.name).Where(n => n.StartsWith("Level") && n.EndsWith(")")));
