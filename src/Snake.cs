@@ -91,8 +91,8 @@ public class Snake : MonoBehaviour
         }
         // One third of the head's depth, e.g. a depth of 3 gives a distance of 1. This replaces
         // the value AddNewPart set during Awake.
-        pieceDistance = SnakeHead.GetComponent<SnakeHead>().snakeHeadObj.GetComponent<Renderer>().bounds.size.z
-            - SnakeHead.GetComponent<SnakeHead>().snakeHeadObj.GetComponent<Renderer>().bounds.size.z / 1.5f;
+        pieceDistance = SnakeHead.snakeHeadObj.GetComponent<Renderer>().bounds.size.z
+            - SnakeHead.snakeHeadObj.GetComponent<Renderer>().bounds.size.z / 1.5f;
         if (isPlayer)
         {
 
@@ -109,7 +109,7 @@ public class Snake : MonoBehaviour
             mySnakeRenderIndexInAllSnakes = 0;
         }
 
-        GameManagerSlither.instance.playersListLB.Add(this.gameObject);
+        GameManagerSlither.instance.playersListLB.Add(gameObject);
     }
     public void Destroysnakefunctuin()
     {
@@ -129,7 +129,7 @@ public class Snake : MonoBehaviour
             FindObjectOfType<GameManagerSlither>().ShowLevelFail();
 
         }
-        GameObject syst = (GameObject)Instantiate(Effectend.gameObject, snakePieces[counts].position, Quaternion.Euler(new Vector3(-90, 0, 0)));
+        GameObject syst = Instantiate(Effectend, snakePieces[counts].position, Quaternion.Euler(new Vector3(-90, 0, 0)));
         ParticleSystemRenderer thisyst = syst.GetComponent<ParticleSystemRenderer>();
         // Pieces without a Piece component keep the effect's own material colour.
         if (snakePieces[counts].GetComponent<Piece>() != null)
@@ -167,7 +167,7 @@ public class Snake : MonoBehaviour
             // part after the head uses its own prefab.
             if (freePieces.Count > 0)
             {
-                tempPart = freePieces[0].gameObject;
+                tempPart = freePieces[0];
                 freePieces.RemoveAt(0);
 
             }
@@ -175,11 +175,11 @@ public class Snake : MonoBehaviour
             {
                 if (snakePieces.Count == 1)
                 {
-                    tempPart = Instantiate(snakeFirstPiecePrefab, snakePieces[snakePieces.Count - 1].transform.position, Quaternion.identity);
+                    tempPart = Instantiate(snakeFirstPiecePrefab, snakePieces[snakePieces.Count - 1].position, Quaternion.identity);
                 }
                 else
                 {
-                    tempPart = Instantiate(snakePartPlayerPrefab, snakePieces[snakePieces.Count - 1].transform.position, Quaternion.identity);
+                    tempPart = Instantiate(snakePartPlayerPrefab, snakePieces[snakePieces.Count - 1].position, Quaternion.identity);
                 }
             }
         }
@@ -190,17 +190,17 @@ public class Snake : MonoBehaviour
         {
             if (freePieces.Count > 0)
             {
-                tempPart = freePieces[0].gameObject;
+                tempPart = freePieces[0];
                 freePieces.RemoveAt(0);
             }
             else
             {
-                tempPart = Instantiate(snakePartPrefab, snakePieces[snakePieces.Count - 1].transform.position, Quaternion.identity);
+                tempPart = Instantiate(snakePartPrefab, snakePieces[snakePieces.Count - 1].position, Quaternion.identity);
             }
         }
 
         //Set the position of the tempPart as the last part of our snake
-        tempPart.transform.position = snakePieces[snakePieces.Count - 1].transform.position;
+        tempPart.transform.position = snakePieces[snakePieces.Count - 1].position;
         //activate the part
         tempPart.SetActive(true);
 
@@ -216,19 +216,17 @@ public class Snake : MonoBehaviour
 
         //Here we rename our part and add index
         tempPart.name = "piece" + (snakePieces.Count - 1);
-        Piece thisPiececomponent = tempPart.GetComponent<Piece>();
-
-        thisPiececomponent.InitializePiece(snakePieces.Count - 1, this);
+        tempPart.GetComponent<Piece>().InitializePiece(snakePieces.Count - 1, this);
 
         cacheCountPieces = snakePieces.Count;
         // Every piece except the head is rescaled, because each scale depends on the total count.
         for (int j = 1; j < cacheCountPieces; j++)
         {
-            snakePieces[j].gameObject.GetComponent<Piece>().scalePiece();
+            snakePieces[j].GetComponent<Piece>().scalePiece();
         }
         if (tempTotalPoints <= 2500)
         {
-            SnakeHead.gameObject.transform.localScale = new Vector3(referenceScale, referenceScale, referenceScale);
+            SnakeHead.transform.localScale = new Vector3(referenceScale, referenceScale, referenceScale);
             // tempTotalPoints / 800 is integer division. Values from 0 to 799 give 2.5 and values
             // from 800 to 1599 give 3.5.
             pieceDistance = 2.5f + (tempTotalPoints / 800);
