@@ -127,8 +127,7 @@ public class SnakeHead : MonoBehaviour {
             }
             else
             {
-                Quaternion lookOnLook = Quaternion.Euler(Vector3.zero);
-                transform.rotation = lookOnLook;
+                transform.rotation = Quaternion.identity;
             }
         }
 
@@ -148,7 +147,7 @@ public class SnakeHead : MonoBehaviour {
         }
         // Runs after Update's drag and clamp. It uses the Snake's speed, not this component's own
         // speed field.
-        transform.position += transform.forward * snakeParameters.speed * Time.smoothDeltaTime * 1 * snakeParameters.speedMultiplier;
+        transform.position += transform.forward * snakeParameters.speed * Time.smoothDeltaTime * snakeParameters.speedMultiplier;
         transform.localScale = new Vector3(snakeParameters.referenceScale, snakeParameters.referenceScale, snakeParameters.referenceScale);
         if (!snakeParameters.isBoosterEnable)
         {
@@ -163,16 +162,14 @@ public class SnakeHead : MonoBehaviour {
             }
         }else
         {
-            Quaternion lookOnLook = Quaternion.Euler(Vector3.zero);
-            transform.rotation = lookOnLook;
+            transform.rotation = Quaternion.identity;
         }
     }
 	void RotateNew()
 	{
 		snakeAngle = transform.rotation.eulerAngles;
-		Quaternion lookOnLook = Quaternion.Euler(Vector3.zero);
 		// Eases back toward facing straight ahead at a rate that depends on the frame.
-		transform.rotation = Quaternion.Slerp(transform.rotation, lookOnLook, snakeParameters.rotatingSpeed * Time.deltaTime);
+		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.identity, snakeParameters.rotatingSpeed * Time.deltaTime);
 
 	}
 	void Rotate()
@@ -182,8 +179,7 @@ public class SnakeHead : MonoBehaviour {
 		// the rotation unchanged.
 		if (dir == Vector3.zero)
 		{
-			Quaternion lookOnLook = Quaternion.Euler(Vector3.zero);
-			transform.rotation = Quaternion.Slerp(transform.rotation, lookOnLook, snakeParameters.rotatingSpeed * Time.deltaTime);
+			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.identity, snakeParameters.rotatingSpeed * Time.deltaTime);
 		}
 
 	}
