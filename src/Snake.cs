@@ -111,7 +111,7 @@ public class Snake : MonoBehaviour
 
         GameManagerSlither.instance.playersListLB.Add(gameObject);
     }
-    public void Destroysnakefunctuin()
+    public void StartDestroySnake()
     {
         StartCoroutine(Destroysnake());
     }
@@ -129,12 +129,12 @@ public class Snake : MonoBehaviour
             FindObjectOfType<GameManagerSlither>().ShowLevelFail();
 
         }
-        GameObject syst = Instantiate(Effectend, snakePieces[counts].position, Quaternion.Euler(new Vector3(-90, 0, 0)));
-        ParticleSystemRenderer thisyst = syst.GetComponent<ParticleSystemRenderer>();
+        GameObject effect = Instantiate(Effectend, snakePieces[counts].position, Quaternion.Euler(new Vector3(-90, 0, 0)));
+        ParticleSystemRenderer effectRenderer = effect.GetComponent<ParticleSystemRenderer>();
         // Pieces without a Piece component keep the effect's own material colour.
         if (snakePieces[counts].GetComponent<Piece>() != null)
         {
-            thisyst.material.color = snakePieces[counts].GetComponent<Piece>().thiscolor;//set     particle sytem color
+            effectRenderer.material.color = snakePieces[counts].GetComponent<Piece>().thiscolor;//set     particle sytem color
 
         }
         snakePieces[counts].gameObject.SetActive(false);

@@ -61,7 +61,7 @@ public class SnakeHead : MonoBehaviour {
         isStartMovement = false;
         // Deactivating the head stops its Update, LateUpdate and any later triggers.
         gameObject.SetActive(false);
-            FindObjectOfType<Snake>().Destroysnakefunctuin();
+            FindObjectOfType<Snake>().StartDestroySnake();
             if (AdManager.instance)
             {
                 AdManager.instance.count++;
