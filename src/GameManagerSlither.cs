@@ -26,7 +26,7 @@ public class GameManagerSlither : MonoBehaviour
     /// <summary>
     /// The colour that a colour tag names.
     /// </summary>
-    public Color setcolor(string colorTag)
+    public Color GetColor(string colorTag)
     {
         switch (colorTag)
         {

@@ -31,7 +31,7 @@ public class SnakeHead : MonoBehaviour {
         // Movement begins half a second after Start.
         Invoke("startMovement", 0.5f);
         gmmanager = FindObjectOfType<GameManagerSlither>();
-        thismesh.material.color = gmmanager.setcolor(gmmanager.currentColor);
+        thismesh.material.color = gmmanager.GetColor(gmmanager.currentColor);
         // The tag mirrors the current colour so obstacle checks can compare tags.
         tag = gmmanager.currentColor;
     }
