@@ -118,7 +118,6 @@ public class GameObject : Object
     public int layer;
     public Transform transform { get; }
     public bool activeSelf { get; internal set; } = true;
-    public GameObject gameObject => this;
     internal bool active => activeSelf && (transform.parent == null || transform.parent.gameObject.active);
 
     public GameObject(string name = "GameObject")
